@@ -489,14 +489,14 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
         }
         else
         {
+            //BGM変更
+            ChangeBGM(PlayAudio.StageSelect, true);
             // The ending after stage 12 is started from OpenDoor while the stage is still loaded.
-            // In that case the clear screen follows it.
+            // In that case the clear screen follows it, with its Result BGM.
             if (StageUI.activeSelf)
             {
                 ClearUIWaitShow();
             }
-            //BGM変更
-            ChangeBGM(PlayAudio.StageSelect, true);
         }
     }
 
