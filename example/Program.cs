@@ -155,7 +155,6 @@ public static class TitleScene
                 //引数なしのメソッドには押したボタンの名前
                 m = typeof(GameManager).GetMethod(w[0], Type.EmptyTypes);
                 UIButton.current = Object.FindObjectsOfType<UIButton>().First(b => b.name == w[1]);
-                w = w.Take(1).ToArray();
             }
             if (m == null)
                 throw new MissingMethodException("GameManager has no " + line);
