@@ -16,7 +16,6 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
     [SerializeField]
     ZucksAdNetworkBanner banner;
 
-    [SerializeField]
     public enum PlayAudio
     {
         Title,
