@@ -933,12 +933,12 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
             }//違ったら今までのやつ非選択へ
             else
             {
-                checks[selectNum].gameObject.SetActive(false);
+                checks[selectNum].SetActive(false);
             }
         }
         //選択番号を代入してチェックをアクティブに
         selectNum = n;
-        checks[selectNum].gameObject.SetActive(true);
+        checks[selectNum].SetActive(true);
     }
 
     //選択アイテムを使う
@@ -957,7 +957,7 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
             //アイテム正解処理
             Debug.Log("選択中");
             myItemSP[useNum].spriteName = "clear";
-            checks[useNum].gameObject.SetActive(false);
+            checks[useNum].SetActive(false);
             myItem[useNum] = -1;
             selectNum = -1;
             return true;
