@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using DG.Tweening;
 
 public class GameManager : SingletonMonoBehaviourFast<GameManager> {
     //広告（収益化）
@@ -180,7 +181,7 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
         GetPlayerPrefs();
         // Initialise DOTween here in Awake so it is set up before Start runs any tween, logging
         // errors only.
-        DG.Tweening.DOTween.Init(false, true, DG.Tweening.LogBehaviour.ErrorsOnly);
+        DOTween.Init(false, true, LogBehaviour.ErrorsOnly);
     }
 
     void GetPlayerPrefs()
@@ -1044,8 +1045,8 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
         textBoxLB.text = string.Empty;
         // The tween types the text out from empty. talkEnd only becomes true when it finishes, and
         // hideObjDialog waits for that, so a dialog cannot be closed mid-text.
-        DG.Tweening.DOTween.To(() => { return string.Empty; }, x => textBoxLB.text = x, st, time)
-            .SetEase(DG.Tweening.Ease.Linear) 
+        DOTween.To(() => { return string.Empty; }, x => textBoxLB.text = x, st, time)
+            .SetEase(Ease.Linear) 
             .OnComplete(() => { talkEnd = true; });
     }
 
@@ -1103,7 +1104,7 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
             // moves on to the next line, so the tap after that starts the next line.
             if (talkFlag)
             {
-                DG.Tweening.DOTween.Complete("story");
+                DOTween.Complete("story");
             }
             else
             {
@@ -1119,8 +1120,8 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
                 {
                     character.color = Color.gray;
                 }
-                DG.Tweening.DOTween.To(() => { return string.Empty; }, x => textBoxLB.text = x, texts[talkNum], talkSpeed)
-                    .SetEase(DG.Tweening.Ease.Linear)
+                DOTween.To(() => { return string.Empty; }, x => textBoxLB.text = x, texts[talkNum], talkSpeed)
+                    .SetEase(Ease.Linear)
                     .OnComplete(storyComp)
                     .SetId("story");
             }
@@ -1229,7 +1230,7 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
     /// The reward video calls this with vars[0] = status, vars[1] = reward name, vars[2] = reward
     /// number. The confirm screen is closed on every status.
     /// </summary>
-    void MovieRewardCallback(System.Collections.ArrayList vars)
+    void MovieRewardCallback(ArrayList vars)
     {
 		hideConfirm();
 
