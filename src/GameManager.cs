@@ -233,9 +233,9 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
         if (playCount == 0) opBtn.isEnabled = false;
 
         //板処理
-        for (int i = clearNum - 1, j = 0; j < i; j++)
+        for (int i = 0; i < clearNum - 1; i++)
         {
-            plate[j].SetActive(true);
+            plate[i].SetActive(true);
         }
         // Progress is only read here at startup. After that, ClearUIWaitShow refreshes the select
         // screen when clearNum changes.
@@ -1235,8 +1235,6 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
 		hideConfirm();
 
         int _rewardStatus = (int)vars[0];
-        string _rewardName = (string)vars[1];
-        string _rewardNumber = (string)vars[2];
 
         switch ((AdfurikunMovieRewardUtility.ADF_MovieStatus)_rewardStatus)
         {
