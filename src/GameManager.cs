@@ -84,7 +84,7 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
     [SerializeField]
     public int clearNum; //クリアしたステージ数
     [SerializeField]
-    public Gimmicks gimmicks; //現在ステージのギミック番号
+    public Gimmicks gimmicks; //現在ステージのギミック
     [SerializeField]
     public int nearCount; //近づいたステージ数
     [SerializeField]
